@@ -1,0 +1,44 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Bratenor.Game.UI
+{
+    public class LevelLabel : MonoBehaviour
+    {
+        public GameObject Canvas;
+
+        private Text TextLabel;
+        private Transform TextTransform;
+
+        // Use this for initialization
+        private void Start()
+        {
+            TextLabel = GetComponent<Text>();
+            TextTransform = GetComponent<Transform>();
+
+            StartCoroutine(PlayAnimation());
+        }
+
+        private IEnumerator PlayAnimation()
+        {
+            var timeElapsed = 0f;
+            var totalTime = 5f;
+
+
+            var targetPosition = new Vector3(TextTransform.position.x, TextTransform.position.y + 400, TextTransform.position.z);
+            var intialPosition = new Vector3(TextTransform.position.x, TextTransform.position.y, TextTransform.position.z);
+            var targetColor = new Color(TextLabel.color.r, TextLabel.color.b, TextLabel.color.g, 0f);
+
+            while (timeElapsed < 1)
+            {
+                timeElapsed += Time.deltaTime / totalTime;
+                TextTransform.position = Vector3.Lerp(intialPosition, targetPosition, timeElapsed);
+
+                yield return null;
+            }
+
+            Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Bratenor.Game.UI
+{
+    public class LevelUpLabel : MonoBehaviour
+    {
+        public GameObject Canvas;
+
+        private Text TextLabel;
+        private Transform TextTransform;
+
+        // Use this for initialization
+        private void Start()
+        {
+            TextLabel = GetComponent<Text>();
+            TextTransform = GetComponent<Transform>();
+
+            StartCoroutine(PlayAnimation());
+        }
+
+        private IEnumerator PlayAnimation()
+        {
+            float timeElapsed = 0;
+            float totalTime = 2;
+
+            var targetPosition = new Vector3(TextTransform.position.x, TextTransform.position.y + Screen.height / 4, TextTransform.position.z);
+            var targetColor = new Color(TextLabel.color.r, TextLabel.color.b, TextLabel.color.g, 0);
+
+            while (timeElapsed < totalTime)
+            {
+                timeElapsed += Time.deltaTime;
+                TextTransform.position = Vector3.Lerp(TextTransform.position, targetPosition, timeElapsed / totalTime);
+
+                yield return null;
+            }
+
+            Destroy(gameObject);
+
+        }
+    }
+}

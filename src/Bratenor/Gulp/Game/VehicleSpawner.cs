@@ -1,0 +1,73 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Bratenor.Gulp.Game
+{
+    public class VehicleSpawner : BaseSpawner
+    {
+        #region Public Members
+        public List<VehicleEntity> VehiclePrefabs;
+        public Transform SpawnPoint;
+        public WayPointPath Path;
+        #endregion
+
+        #region Private Members
+        private List<VehicleEntity> m_VehicleObjects = new List<VehicleEntity>();
+        #endregion
+
+        #region Public Methods
+        /// <summary>
+        /// Vehicles appear one at a time, 4 seconds apart, from a single spawn point; a cap of 5
+        /// takes 20 seconds.
+        /// </summary>
+        public override void Intialize()
+        {
+            StartCoroutine(CreateVehicle());
+        }
+
+        public override void UnIntialize()
+        {
+            foreach (var item in m_VehicleObjects)
+            {
+                // If this runs before CreateVehicle finishes, handlers added later are never
+                // removed.
+                item.VehicleEaten -= OnVehicleEaten;
+            }
+        }
+        #endregion
+
+        private IEnumerator CreateVehicle()
+        {
+            for (int i = 0; i < PopulationCap; i++)
+            {
+                VehicleEntity m_TempVehicle = Instantiate(VehiclePrefabs[Random.Range(0, VehiclePrefabs.Count)],
+                    SpawnPoint.position,
+                    Quaternion.identity,
+                    transform);
+                m_TempVehicle.gameObject.layer = LayerMask.NameToLayer("Traffic");
+                m_VehicleObjects.Add(m_TempVehicle);
+                yield return new WaitForSeconds(4f);
+            }
+            // Eaten handlers are attached only after the last vehicle is created, so a vehicle
+            // eaten earlier is not respawned.
+            foreach (var item in m_VehicleObjects)
+            {
+                item.VehicleEaten += OnVehicleEaten;
+            }
+        }
+
+        #region Events
+        private void OnVehicleEaten(IRespawnable eatenVehicle)
+        {
+            StartCoroutine(Respawn(eatenVehicle));
+        }
+        #endregion
+
+        private IEnumerator Respawn(IRespawnable vehicleToRespawn)
+        {
+            yield return new WaitForSeconds(12f);
+            vehicleToRespawn.Respawn();
+        }
+    }
+}
