@@ -1,5 +1,4 @@
 using Bratenor.Game.Core;
-using Bratenor.Game.Core.AssetManagement;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using Bratenor.Game.AI;
-using UnityEngine.Profiling;
 
 
 namespace Bratenor.Gulp.Game

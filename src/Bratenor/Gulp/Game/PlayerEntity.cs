@@ -1,5 +1,6 @@
 using System.Collections;
 using Bratenor.Game.Core;
+using Bratenor.Game.Pool;
 using Bratenor.Game.Signal;
 using Bratenor.Gulp.Input;
 using UnityEngine;

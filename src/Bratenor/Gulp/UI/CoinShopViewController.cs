@@ -5,7 +5,6 @@ using Bratenor.Game;
 using Bratenor.Game.Signal;
 using Bratenor.Gulp.Game;
 using Bratenor.Game.Core;
-using Bratenor.Gulp.Settings;
 
 namespace Bratenor.Gulp.UI
 {

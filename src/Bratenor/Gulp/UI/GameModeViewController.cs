@@ -5,8 +5,6 @@ using UnityEngine.UI;
 using Bratenor.Gulp.Game;
 using Bratenor.Game.Core;
 using Bratenor.Game;
-using Bratenor.Game.Core.AssetManagement;
-using Bratenor.Game.Localization;
 
 namespace Bratenor.Gulp.UI
 {

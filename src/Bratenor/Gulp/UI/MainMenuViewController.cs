@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.Analytics;
 using Bratenor.Game.UI;
-using Facebook.Unity;
 using Bratenor.Gulp.Game;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Bratenor.Game.UI;
 using UnityEngine.UI;
-using Bratenor.Gulp.Utility;
 using Bratenor.Gulp.Game;
 
 namespace Bratenor.Gulp.UI

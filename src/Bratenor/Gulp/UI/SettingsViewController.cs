@@ -1,7 +1,6 @@
 using Bratenor.Game.UI;
 using UnityEngine;
 using UnityEngine.UI;
-using Bratenor.Gulp.Utility;
 
 namespace Bratenor.Gulp.UI
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Bratenor.Game.UI;
 using UnityEngine.UI;
-using Bratenor.Gulp.Utility;
 using Bratenor.Game.Signal;
 using Bratenor.Game.Core;
 

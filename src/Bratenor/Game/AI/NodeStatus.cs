@@ -1,0 +1,9 @@
+namespace Bratenor.Game.AI
+{
+    public enum NodeStatus
+    {
+        RUNNING,
+        SUCCESS,
+        FAILURE
+    }
+}

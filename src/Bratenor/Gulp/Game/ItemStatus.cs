@@ -1,0 +1,8 @@
+namespace Bratenor.Gulp.Game
+{
+    public enum ItemStatus
+    {
+        Locked,
+        Unlocked
+    }
+}
