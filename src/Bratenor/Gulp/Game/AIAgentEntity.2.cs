@@ -127,6 +127,7 @@ namespace Bratenor.Gulp.Game
             ResetBehaviours();
 
             m_MovementRoutine = StartCoroutine(m_MovementBehaviour.Run(m_Context));
+            m_SensorRoutine = StartCoroutine(m_SensorBehaviour.Run(m_SensorContext));
 
             Animator.enabled                     = true;
             Collider.enabled                     = true;
@@ -209,9 +210,8 @@ namespace Bratenor.Gulp.Game
 
         private void OnGameStarted(GamePlayInfo gamePlayInfo)
         {
-            // Only the movement tree gets a coroutine. The sensor tree advances only through
-            // OnUpdate in Update.
             this.m_MovementRoutine = StartCoroutine(m_MovementBehaviour.Run(m_Context));
+            this.m_SensorRoutine = StartCoroutine(m_SensorBehaviour.Run(m_SensorContext));
             Animator.SetBool("AgentMoving", true);
         }
 
