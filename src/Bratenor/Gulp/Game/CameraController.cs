@@ -35,7 +35,7 @@ namespace Bratenor.Gulp.Game {
             Debug.LogError("IncreaseElevation Called");
             if (offset.y < maxElevation)
             {
-            	transform.position += Vector3.up * deltaElevation;
+            	offset += Vector3.up * deltaElevation;
             }
         }
     }
