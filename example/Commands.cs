@@ -25,11 +25,26 @@ namespace Example
         /// </summary>
         public static bool Run(string line, TextWriter output)
         {
-            var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            try
+            {
+                return Execute(line, output);
+            }
+            catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException)
+            {
+                output.WriteLine("cannot read \"" + line + "\": " + e.Message);
+                return true;
+            }
+        }
+
+        static bool Execute(string line, TextWriter output)
+        {
+            var words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
                 return true;
-            var argument = words.Length > 1 ? words[1] : "";
-            var rest = words.Length > 2 ? words[2] : "";
+            var name = words.Length > 1 ? words[1] : "";
+            var parts = name.Split(new[] { ' ' }, 2);
+            var argument = parts[0];
+            var rest = parts.Length > 1 ? parts[1] : "";
             switch (words[0])
             {
                 case "quit":
@@ -44,13 +59,13 @@ namespace Example
                     Engine.SetKey(key, false);
                     return true;
                 case "click":
-                    Act(argument, output, Click);
+                    Act(name, output, Click);
                     break;
                 case "down":
-                    Act(argument, output, o => Handlers<IPointerDownHandler>(o).ForEach(h => h.OnPointerDown(Pointer(s_ScreenCenter))));
+                    Act(name, output, o => Handlers<IPointerDownHandler>(o).ForEach(h => h.OnPointerDown(Pointer(s_ScreenCenter))));
                     break;
                 case "up":
-                    Act(argument, output, o => Handlers<IPointerUpHandler>(o).ForEach(h => h.OnPointerUp(Pointer(s_ScreenCenter))));
+                    Act(name, output, o => Handlers<IPointerUpHandler>(o).ForEach(h => h.OnPointerUp(Pointer(s_ScreenCenter))));
                     break;
                 case "drag":
                     Drag(new Vector2(Number(argument), Number(rest)), output);
@@ -65,7 +80,7 @@ namespace Example
                     Show(output);
                     break;
                 case "look":
-                    Look(argument, output);
+                    Look(name, output);
                     break;
                 case "prefs":
                     foreach (var pref in PlayerPrefs.All())
@@ -183,7 +198,9 @@ namespace Example
                 return "input \"" + input.text + "\"";
             if (scroller != null)
                 return "page " + scroller.CurrentPage;
-            if (label != null && part.transform.parent.GetComponent<Toggle>() == null)
+            if (part.transform.parent.GetComponent<Toggle>() != null)
+                return null;
+            if (label != null)
                 return "\"" + label.text + "\"";
             return picture.Length > 0 ? "picture" + picture : null;
         }

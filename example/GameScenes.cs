@@ -215,10 +215,10 @@ namespace Example
             var screens = new List<UIScreen>();
             var mainMenu = BuildMainMenu(canvas.transform, screens);
             var settings = Screen<SettingsViewController>(UIName.Settings_Panel, UIScreen.UIType.DIALOG, canvas.transform);
-            settings.MusicToggle = Parts.Toggle("Music", settings.transform, () => { settings.OnMusicToggled(); settings.OnToggleValueChange(settings.MusicToggle); });
-            settings.SFXToggle = Parts.Toggle("Effects", settings.transform, () => { settings.OnSFXToggled(); settings.OnToggleValueChange(settings.SFXToggle); });
-            settings.VibrationToggle = Parts.Toggle("Vibration", settings.transform, () => { settings.OnVibrationToggled(); settings.OnToggleValueChange(settings.VibrationToggle); });
-            settings.GraphicsToggle = Parts.Toggle("Graphics", settings.transform, () => { settings.OnGraphicsToggled(); settings.OnToggleValueChange(settings.GraphicsToggle); });
+            settings.MusicToggle = Parts.Toggle("Music", settings.transform, assets.ShopSprites[4], () => { settings.OnMusicToggled(); settings.OnToggleValueChange(settings.MusicToggle); });
+            settings.SFXToggle = Parts.Toggle("Effects", settings.transform, assets.ShopSprites[4], () => { settings.OnSFXToggled(); settings.OnToggleValueChange(settings.SFXToggle); });
+            settings.VibrationToggle = Parts.Toggle("Vibration", settings.transform, assets.ShopSprites[4], () => { settings.OnVibrationToggled(); settings.OnToggleValueChange(settings.VibrationToggle); });
+            settings.GraphicsToggle = Parts.Toggle("Graphics", settings.transform, assets.ShopSprites[4], () => { settings.OnGraphicsToggled(); settings.OnToggleValueChange(settings.GraphicsToggle); });
             settings.RpButton = Parts.Button("RestorePurchases", settings.transform, settings.OnRestorePurchaseClicked);
             Parts.Button("CloseSettings", settings.transform, settings.OnExitButtonClicked);
             settings.ToggleOn = assets.ShopSprites[4];

@@ -68,11 +68,15 @@ namespace Example
             return button;
         }
 
-        public static Toggle Toggle(string name, Transform parent, UnityAction onChanged)
+        /// <summary>
+        /// A toggle that starts on, showing the sprite given.
+        /// </summary>
+        public static Toggle Toggle(string name, Transform parent, Sprite on, UnityAction onChanged)
         {
             var toggle = Ui(name, parent, typeof(Toggle)).GetComponent<Toggle>();
-            toggle.targetGraphic = Picture("Background", toggle.transform);
-            toggle.onValueChanged.AddListener(on => onChanged());
+            toggle.targetGraphic = Picture("Background", toggle.transform, on);
+            toggle.isOn = true;
+            toggle.onValueChanged.AddListener(value => onChanged());
             return toggle;
         }
 

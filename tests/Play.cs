@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Example;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -10,20 +11,36 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Starts the example's game or samples with PlayerPrefs of its own and types commands into
-    /// it, as a user does; the output holds the command's answers and the log.
+    /// Starts the example's game or samples and types commands into it, as a user does. Each
+    /// start gets PlayerPrefs of its own, filled from "Key=Value" pairs; the output holds the
+    /// commands' answers and the log, which must hold no exception.
     /// </summary>
     static class Play
     {
-        public static string PrefsFile;
+        static string s_PrefsFile;
 
-        public static void Start(bool samples = false, bool keepPrefs = false)
+        public static string Start(params string[] prefs)
         {
-            if (!keepPrefs)
-                PrefsFile = Path.GetTempFileName();
-            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", PrefsFile);
+            s_PrefsFile = Path.GetTempFileName();
+            File.WriteAllLines(s_PrefsFile, prefs.Select(p => p.Split('=')).Select(p => p[0] + (int.TryParse(p[1], out _) ? "\tint\t" : "\tstring\t") + p[1]));
+            return Restart();
+        }
+
+        /// <summary>
+        /// Quits and starts the game again on the same PlayerPrefs.
+        /// </summary>
+        public static string Restart(bool samples = false)
+        {
+            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", s_PrefsFile);
             Store.Paid = false;
-            Run(() => Launcher.Start(samples));
+            UnityEngine.Random.InitState(7);
+            return Run(() => Launcher.Start(samples));
+        }
+
+        public static string Samples()
+        {
+            s_PrefsFile = Path.GetTempFileName();
+            return Restart(true);
         }
 
         public static string Type(params string[] commands)
@@ -52,9 +69,19 @@ namespace Tests
             return output.ToString();
         }
 
-        public static T Find<T>(string name) where T : Component
+        public static GameObject Object(string name)
         {
-            return Array.Find(Engine.SceneObjects(), o => o.name == name).GetComponent<T>();
+            return Engine.SceneObjects().OrderBy(o => o.activeInHierarchy ? 0 : 1).First(o => o.name == name);
+        }
+
+        public static T Find<T>(string name)
+        {
+            return Object(name).GetComponent<T>();
+        }
+
+        public static int Pref(string key)
+        {
+            return PlayerPrefs.GetInt(key);
         }
     }
 }

@@ -75,7 +75,7 @@ namespace UnityEngine
 
         public override string ToString()
         {
-            return name + " " + string.Join(" ", m_Floats.Select(p => p.Key + "=" + p.Value.ToString("0.##")));
+            return string.Join(" ", new[] { name }.Concat(m_Floats.Select(p => p.Key + "=" + p.Value.ToString("0.##"))));
         }
     }
 
