@@ -163,7 +163,7 @@ namespace Example
                 var sensor = Make("Sensor", bot.transform, typeof(SensorDetectEntity));
                 sensor.transform.localScale = Vector3.one * 0.5f;
                 sensor.GetComponent<SphereCollider>().isTrigger = true;
-                sensor.GetComponent<SphereCollider>().radius = 5;
+                sensor.GetComponent<SphereCollider>().radius = 3;
                 bot.gameObject.SetActive(false);
                 bots.Add(bot);
             }
@@ -321,6 +321,7 @@ namespace Example
             agent.Level = 1;
             agent.Bounty = 5;
             agent.ProgressBar = bar ?? Picture("Bar", agent.transform);
+            agent.ProgressBar.fillAmount = 0;
             agent.LeftSnapPosition = Make("LeftSnap", agent.transform, new Vector3(-0.4f, 0.5f, 0.3f)).transform;
             agent.RightSnapPosition = Make("RightSnap", agent.transform, new Vector3(0.4f, 0.5f, 0.3f)).transform;
             agent.SnapPosition = Make("Snap", agent.transform, new Vector3(0, 0.3f, 0)).transform;
