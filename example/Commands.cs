@@ -167,7 +167,10 @@ namespace Example
         /// </summary>
         static void Show(TextWriter output)
         {
-            foreach (var screen in UnityEngine.Object.FindObjectsOfType<UIScreen>())
+            var screens = UnityEngine.Object.FindObjectsOfType<UIScreen>();
+            if (screens.Length == 0)
+                output.WriteLine("no screen on display");
+            foreach (var screen in screens)
             {
                 output.WriteLine("[" + screen.name + "]");
                 foreach (var part in screen.GetComponentsInChildren<Transform>().Select(t => t.gameObject).Where(o => o != screen.gameObject))

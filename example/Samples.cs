@@ -34,8 +34,9 @@ namespace Example
             var detector = Add<SpatialDetectorSystem>("Detector", null);
             detector.MapWidth = 100;
             detector.NumberOfCellsAlongWidth = 10;
-            foreach (var position in new[] { new Vector3(18, 0, 18), new Vector3(21, 0, 19), new Vector3(60, 0, 60) })
-                Make("Enemy", null, position, typeof(Enemy)).GetComponent<Enemy>().sys = detector;
+            var enemies = new[] { new Vector3(18, 0, 18), new Vector3(21, 0, 19), new Vector3(60, 0, 60) };
+            for (int i = 0; i < enemies.Length; i++)
+                Make("Enemy" + (i + 1), null, enemies[i], typeof(Enemy)).GetComponent<Enemy>().sys = detector;
 
             var wheel = Make("Wheel", null, typeof(Rigidbody), typeof(ExampleWheelController)).GetComponent<ExampleWheelController>();
             wheel.acceleration = 20;
