@@ -21,7 +21,7 @@ namespace UnityEngine
             get { return new Vector2(0, 0); }
         }
 
-        public float magnitude
+        internal float magnitude
         {
             get { return (float)Math.Sqrt(x * x + y * y); }
         }
@@ -70,7 +70,7 @@ namespace UnityEngine
             get { return x * x + y * y + z * z; }
         }
 
-        public float magnitude
+        internal float magnitude
         {
             get { return (float)Math.Sqrt(sqrMagnitude); }
         }
@@ -98,7 +98,7 @@ namespace UnityEngine
             return distance <= maxDistanceDelta || distance == 0 ? target : current + toTarget / distance * maxDistanceDelta;
         }
 
-        public static Vector3 Scale(Vector3 a, Vector3 b)
+        internal static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
@@ -122,7 +122,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
         /// <summary>
@@ -154,7 +153,7 @@ namespace UnityEngine
         public float z;
         public float w;
 
-        public Quaternion(float x, float y, float z, float w)
+        internal Quaternion(float x, float y, float z, float w)
         {
             this.x = x;
             this.y = y;
@@ -190,7 +189,7 @@ namespace UnityEngine
         /// <summary>
         /// The rotation whose forward is the direction and whose up leans to world up.
         /// </summary>
-        public static Quaternion LookRotation(Vector3 forward)
+        internal static Quaternion LookRotation(Vector3 forward)
         {
             var f = forward.normalized;
             if (f == Vector3.zero)
@@ -220,7 +219,7 @@ namespace UnityEngine
             return new Quaternion((f.x + r.z) / t, (f.y + u.z) / t, t / 4, (r.y - u.x) / t);
         }
 
-        public static Quaternion Inverse(Quaternion q)
+        internal static Quaternion Inverse(Quaternion q)
         {
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
@@ -274,7 +273,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float Deg2Rad = (float)(Math.PI / 180);
+        internal const float Deg2Rad = (float)(Math.PI / 180);
         public const float Rad2Deg = (float)(180 / Math.PI);
 
         public static float Clamp(float value, float min, float max)
@@ -381,7 +380,7 @@ namespace UnityEngine
 
         public static Color red { get { return new Color(1, 0, 0); } }
         public static Color black { get { return new Color(0, 0, 0); } }
-        public static Color white { get { return new Color(1, 1, 1); } }
+        internal static Color white { get { return new Color(1, 1, 1); } }
 
         public override string ToString()
         {
@@ -391,17 +390,8 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x;
-        public float y;
-        public float width;
-        public float height;
-
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
         }
     }
 
@@ -410,7 +400,7 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size;
 
-        public Bounds(Vector3 center, Vector3 size)
+        internal Bounds(Vector3 center, Vector3 size)
         {
             this.center = center;
             this.size = size;

@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public enum HideFlags
     {
-        None = 0,
         DontSave = 52
     }
 
@@ -96,10 +95,6 @@ namespace UnityEngine
         internal bool m_Kept;
 
         public int layer;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         /// <summary>
         /// With RectTransform among the types the object gets one in place of its Transform.

@@ -20,7 +20,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Vector3 center;
 
         public abstract Bounds bounds { get; }
     }
@@ -35,7 +34,7 @@ namespace UnityEngine
             {
                 var scale = transform.lossyScale;
                 var scaled = Vector3.Scale(scale, size);
-                return new Bounds(transform.TransformPoint(center), new Vector3(Math.Abs(scaled.x), Math.Abs(scaled.y), Math.Abs(scaled.z)));
+                return new Bounds(transform.position, new Vector3(Math.Abs(scaled.x), Math.Abs(scaled.y), Math.Abs(scaled.z)));
             }
         }
     }
@@ -50,7 +49,7 @@ namespace UnityEngine
             {
                 var scale = transform.lossyScale;
                 var diameter = 2 * radius * Math.Max(Math.Abs(scale.x), Math.Max(Math.Abs(scale.y), Math.Abs(scale.z)));
-                return new Bounds(transform.TransformPoint(center), Vector3.one * diameter);
+                return new Bounds(transform.position, Vector3.one * diameter);
             }
         }
     }

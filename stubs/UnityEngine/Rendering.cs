@@ -40,18 +40,19 @@ namespace UnityEngine
     {
         readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 
+        Shader m_Shader;
+
         public Color color = Color.white;
-        public Shader shader;
 
         public Material(Shader shader)
         {
-            this.shader = shader;
+            m_Shader = shader;
             name = shader != null ? shader.name : "";
         }
 
         public Material(Material source)
         {
-            shader = source.shader;
+            m_Shader = source.m_Shader;
             color = source.color;
             name = source.name;
             m_Floats = new Dictionary<string, float>(source.m_Floats);
@@ -138,8 +139,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
-
         /// <summary>
         /// The first enabled camera of the loaded scenes.
         /// </summary>
@@ -154,7 +153,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            var halfHeight = local.z * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            var halfHeight = local.z * (float)Math.Tan(30 * Mathf.Deg2Rad);
             var halfWidth = halfHeight * Screen.width / Screen.height;
             return new Vector3(Screen.width / 2f * (1 + local.x / halfWidth), Screen.height / 2f * (1 + local.y / halfHeight), local.z);
         }
