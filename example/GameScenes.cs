@@ -375,7 +375,7 @@ namespace Example
             var countdown = Screen<UIScreen>(UIName.Countdown_Panel, UIScreen.UIType.DIALOG, canvas);
             inGame.CountdownText = Parts.Label("Countdown", countdown.transform);
             inGame.CountdownBar = Picture("CountdownBar", countdown.transform);
-            inGame.GoImage = Picture("Go", countdown.transform);
+            inGame.GoImage = Picture("Go", countdown.transform, Sprite("Go"));
             inGame.GoImage.gameObject.SetActive(false);
 
             var classic = Screen<UIScreen>(UIName.InGame_Classic, UIScreen.UIType.DIALOG, canvas);

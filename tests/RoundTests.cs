@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Bratenor.Game.UI;
 using Bratenor.Gulp.Game;
@@ -40,6 +41,19 @@ namespace Tests
             Assert.True(food.IsDead);
             Player.transform.position = new Vector3(-95, 0, 95);
             return output;
+        }
+
+        /// <summary>
+        /// The eaten entity is still dead after the first wait and back, alive and active, by
+        /// the second.
+        /// </summary>
+        static void ComesBack(GameEntityBase entity, float stillDead, float back)
+        {
+            Play.Type("wait " + stillDead.ToString(CultureInfo.InvariantCulture));
+            Assert.True(entity.IsDead);
+            Play.Type("wait " + (back - stillDead).ToString(CultureInfo.InvariantCulture));
+            Assert.False(entity.IsDead);
+            Assert.True(entity.gameObject.activeSelf);
         }
 
         static T[] Bots<T>() where T : Component
@@ -195,11 +209,7 @@ namespace Tests
             Assert.Contains("state Run", civilian.GetComponent<Animator>().ToString());
 
             Eat(civilian);
-            Play.Type("wait 29.8");
-            Assert.True(civilian.IsDead);
-            Play.Type("wait 30");
-            Assert.False(civilian.IsDead);
-            Assert.True(civilian.gameObject.activeSelf);
+            ComesBack(civilian, 29.8f, 59.8f);
             Assert.Same(spawner, civilian.transform.parent);
         }
 
@@ -220,11 +230,7 @@ namespace Tests
 
             Play.Type("click Play", "wait 15");
             Eat(car);
-            Play.Type("wait 11.8");
-            Assert.True(car.IsDead);
-            Play.Type("wait 0.3");
-            Assert.False(car.IsDead);
-            Assert.True(car.gameObject.activeSelf);
+            ComesBack(car, 11.8f, 12.1f);
             Assert.Same(traffic, car.transform.parent);
         }
 
@@ -330,11 +336,7 @@ namespace Tests
 
             Player.Level = 5;
             Eat(bot);
-            Play.Type("wait 6.8");
-            Assert.True(bot.IsDead);
-            Play.Type("wait 0.3");
-            Assert.False(bot.IsDead);
-            Assert.True(bot.gameObject.activeSelf);
+            ComesBack(bot, 6.8f, 7.1f);
         }
 
         [Fact]
