@@ -62,10 +62,10 @@ namespace Example
                     Act(name, output, Click);
                     break;
                 case "down":
-                    Act(name, output, o => Handlers<IPointerDownHandler>(o).ForEach(h => h.OnPointerDown(Pointer(s_ScreenCenter))));
+                    Act(name, output, o => Array.ForEach(o.GetComponents<IPointerDownHandler>(), h => h.OnPointerDown(Pointer(s_ScreenCenter))));
                     break;
                 case "up":
-                    Act(name, output, o => Handlers<IPointerUpHandler>(o).ForEach(h => h.OnPointerUp(Pointer(s_ScreenCenter))));
+                    Act(name, output, o => Array.ForEach(o.GetComponents<IPointerUpHandler>(), h => h.OnPointerUp(Pointer(s_ScreenCenter))));
                     break;
                 case "drag":
                     Drag(new Vector2(Number(argument), Number(rest)), output);
@@ -132,11 +132,6 @@ namespace Example
         {
             field.text = text;
             field.onEndEdit.Invoke(text);
-        }
-
-        static System.Collections.Generic.List<T> Handlers<T>(GameObject target)
-        {
-            return target.GetComponents<T>().ToList();
         }
 
         static PointerEventData Pointer(Vector2 position)
@@ -236,7 +231,7 @@ namespace Example
         static string Members(Component component)
         {
             var type = component.GetType();
-            if (type.GetMethod("ToString").DeclaringType != typeof(UnityEngine.Object))
+            if (HasOwnText(component))
                 return component.ToString();
 
             var values = type.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => f.Name + " " + Format(f.GetValue(component)))
@@ -244,6 +239,14 @@ namespace Example
                     .Where(p => p.GetIndexParameters().Length == 0 && p.Name != "material" && !s_Skipped.Contains(p.DeclaringType))
                     .Select(p => p.Name + " " + Format(Read(p, component))));
             return string.Join(", ", values);
+        }
+
+        /// <summary>
+        /// Whether the object's type writes its own state in ToString, as Material and Animator do.
+        /// </summary>
+        static bool HasOwnText(UnityEngine.Object target)
+        {
+            return target.GetType().GetMethod("ToString").DeclaringType != typeof(UnityEngine.Object);
         }
 
         static object Read(PropertyInfo property, object target)
@@ -264,7 +267,7 @@ namespace Example
             if (value == null || (target is object && target == null))
                 return "null";
             if (target != null)
-                return target.GetType().GetMethod("ToString").DeclaringType != typeof(UnityEngine.Object) ? target.ToString() : target.name;
+                return HasOwnText(target) ? target.ToString() : target.name;
             if (value is string)
                 return "\"" + value + "\"";
             if (value is float)

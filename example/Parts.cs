@@ -58,11 +58,10 @@ namespace Example
             return image;
         }
 
-        public static Button Button(string name, Transform parent, UnityAction onClick = null, Sprite sprite = null)
+        public static Button Button(string name, Transform parent, UnityAction onClick = null)
         {
             var button = Ui(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>();
             button.targetGraphic = button.GetComponent<Image>();
-            button.GetComponent<Image>().sprite = sprite;
             if (onClick != null)
                 button.onClick.AddListener(onClick);
             return button;
