@@ -125,6 +125,8 @@ public class AudioManager : MonoBehaviour {
 	public void PlayEffect (EffectName effectName, float volume, float pitch)
 	{
 		AudioClipData effectData = allEffects [(int)effectName - 1];
+		if (effectData.source == null)
+			return;
 		// Volume and pitch stay on the source, so later plain PlayEffect calls reuse them.
 		effectData.source.volume = volume;
 		effectData.source.pitch = pitch;
@@ -183,6 +185,7 @@ public class AudioManager : MonoBehaviour {
 	{
 		AudioClipData musicData = allMusic[(int)musicName-1];
 		AudioSource source = allMusic[(int)musicName-1].source;
+		_MusicSource = source;
 		source.clip = musicData.clip;
 		// Applies the saved choice so music starts silent if the player muted it earlier.
 		source.mute = m_MuteMusic;

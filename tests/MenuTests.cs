@@ -190,6 +190,11 @@ namespace Tests
             Assert.True(Play.Find<AudioSource>("BackgroundMusic").mute);
             Assert.True(Play.Find<AudioSource>("BackgroundMusic").isPlaying);
             Assert.True(Play.Find<AudioSource>("Purchase").mute);
+
+            AudioManager.instance.PauseMusic();
+            Assert.False(Play.Find<AudioSource>("BackgroundMusic").isPlaying);
+            AudioManager.instance.ResumeMusic();
+            Assert.True(Play.Find<AudioSource>("BackgroundMusic").isPlaying);
         }
 
         [Fact]

@@ -84,6 +84,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ALoadingScreenShownAgainOffersBoostOnceMore()
+        {
+            Play.Start("TotalScore=450");
+            Play.Type("click Play", "click Boost");
+            UIManager.Instance.ShowUI(UIName.MainMenu_Panel);
+            UIManager.Instance.ShowUI(UIName.ClassicLoading_Panel);
+            Assert.Contains("Boost: button\n", Play.Type("show").Replace("\r", ""));
+            Play.Type("click Boost");
+            Assert.Equal(50, Play.Pref("TotalScore"));
+        }
+
+        [Fact]
         public void CountdownGrowsNamedBotsAndOpensTheModeHud()
         {
             Play.Start();
@@ -234,6 +246,26 @@ namespace Tests
             Assert.Same(traffic, car.transform.parent);
         }
 
+        [Fact]
+        public void AVehicleEatenWhileTheOthersAreStillComingAlsoReturns()
+        {
+            Play.Start();
+            var car = Play.Object("Traffic").transform.GetChild(0).GetComponent<VehicleEntity>();
+            car.OnEaten(Player);
+            ComesBack(car, 11.8f, 12.1f);
+        }
+
+        [Fact]
+        public void AVehicleOnAPathThatDoesNotLoopDrivesItAgainFromTheStart()
+        {
+            Play.Start();
+            Play.Find<WayPointPath>("Road").loop = false;
+            var car = Play.Object("Traffic").transform.GetChild(0);
+            Play.Type("wait 61");
+            Assert.Equal(-60, car.position.x, 1);
+            Assert.InRange(car.position.z, 50, 59);
+        }
+
         [Theory]
         [InlineData(0, true)]
         [InlineData(1, false)]
@@ -381,6 +413,25 @@ namespace Tests
         }
 
         [Fact]
+        public void BattleLostToTheLastBotStaysLostWhenItsThirtySecondsRunOut()
+        {
+            Round(1);
+            var bots = Bots<AIAgentEntity>();
+            Player.Level = 5;
+            Eat(bots[0]);
+            Eat(bots[1]);
+            Eat(bots[2]);
+            Player.Level = 1;
+            bots[3].Level = 3;
+            Touch(bots[3], Player);
+            Assert.Contains("Rank: \"2nd\"", Play.Type("wait 0.2", "show"));
+            var score = Play.Pref("TotalScore");
+            var over = Play.Type("wait 31", "show");
+            Assert.Contains("BattleTitle: \"EATEN!\"", over);
+            Assert.Equal(score, Play.Pref("TotalScore"));
+        }
+
+        [Fact]
         public void BattleIsWonThreeSecondsAfterTheLastBotIsEaten()
         {
             Round(1);
@@ -450,6 +501,7 @@ namespace Tests
         public void LevelsNeedFiveFifteenAndThirtyFivePointsAndRiseOneAtATime()
         {
             Round(2);
+            Player.ProgressBar = null;
             Player.Score = 14;
             Eat(Play.Find<BuildingEntity>("Building1"));
             Assert.Equal(2, Player.Level);

@@ -139,8 +139,11 @@ namespace Tests
             Assert.True(repeated.Runs > 10);
 
             var untilFail = new Leaf { FailsOnRun = 3 };
-            Assert.True(Run(new RepeatUntilFail { Child = untilFail }));
+            var repeatUntilFail = new RepeatUntilFail { Child = untilFail };
+            Assert.True(Run(repeatUntilFail));
             Assert.Equal(3, untilFail.Runs);
+            Assert.False(Run(repeatUntilFail));
+            Assert.True(untilFail.Runs > 4);
 
             var blocked = Ok();
             var neverLaunched = new RepeatUntilFail { Child = blocked, LaunchCondition = () => false };

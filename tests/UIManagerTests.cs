@@ -1,4 +1,5 @@
 using Bratenor.Game.UI;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -27,6 +28,25 @@ namespace Tests
             ui.ShowUI(UIName.InGame_Panel);
             Assert.False(ui.GetScreen(UIName.MainMenu_Panel).gameObject.activeSelf);
             Assert.Equal(new[] { UIName.InGame_Panel }, ui.UIOnDisplay.ConvertAll(s => s.screenName));
+
+            ui.ShowUI(UIName.Countdown_Panel);
+            ui.HideUI(UIName.InGame_Panel);
+            ui.HideUI(UIName.Countdown_Panel);
+            Assert.Empty(ui.UIOnDisplay);
+        }
+
+        [Fact]
+        public void ScreenPrefabsAreLeftOutOfTheScreenList()
+        {
+            Play.Start();
+            var ui = UIManager.Instance;
+            var prefab = Engine.Asset(new GameObject("MainMenuPrefab", typeof(UIScreen))).GetComponent<UIScreen>();
+            prefab.screenName = UIName.MainMenu_Panel;
+            ui.AllScreens.Clear();
+            ui.ListPopulated = false;
+            ui.PopulateList();
+            Assert.DoesNotContain(prefab, ui.AllScreens);
+            Assert.Equal("MainMenu_Panel", ui.GetScreen(UIName.MainMenu_Panel).name);
         }
     }
 }

@@ -116,6 +116,14 @@ namespace UnityEngine
             get { return this; }
         }
 
+        /// <summary>
+        /// Prefabs belong to no scene.
+        /// </summary>
+        public SceneManagement.Scene scene
+        {
+            get { return new SceneManagement.Scene(!m_IsAsset); }
+        }
+
         public bool activeSelf
         {
             get { return m_ActiveSelf; }

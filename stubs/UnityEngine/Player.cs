@@ -1,6 +1,7 @@
 // Stand-in for Unity's player services: Time on the simulated clock, Debug and GUI printing to
 // the console, Screen, Application, Input from keys the host holds, PlayerPrefs kept in the file
-// that PLAYERPREFS_FILE names, Handheld, Gizmos, Resources, coroutine yields and SceneManager.
+// that PLAYERPREFS_FILE names, Handheld, Gizmos, Resources, coroutine yields, Scene and
+// SceneManager.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -317,6 +318,21 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
+    public struct Scene
+    {
+        readonly bool m_Valid;
+
+        internal Scene(bool valid)
+        {
+            m_Valid = valid;
+        }
+
+        public bool IsValid()
+        {
+            return m_Valid;
+        }
+    }
+
     public static class SceneManager
     {
         /// <summary>

@@ -25,9 +25,11 @@ namespace Bratenor.Game.AI
         protected override IEnumerator OnRun()
         {
             // Reruns the child until one of its runs fails or this node stops running.
-            while (Status == NodeStatus.RUNNING && Child.Status != NodeStatus.FAILURE)
+            while (Status == NodeStatus.RUNNING)
             {
                 yield return Child.Run(Context);
+                if (Child.Status == NodeStatus.FAILURE)
+                    yield break;
             }
         }
 

@@ -108,7 +108,8 @@ namespace Bratenor.Game.UI
                 AllScreensIncludingPrefabs = Resources.FindObjectsOfTypeAll(typeof(UIScreen)).Cast<UIScreen>().ToList();
                 foreach (var s in AllScreensIncludingPrefabs)
                 {
-                    AllScreens.Add(s);
+                    if (s.gameObject.scene.IsValid())
+                        AllScreens.Add(s);
                 }
 
                 foreach (var screen in AllScreens)
@@ -172,7 +173,7 @@ namespace Bratenor.Game.UI
             UIOnDisplay.Remove(screen);
             screen.Hide();
 
-            if (screen.type == UIScreen.UIType.DIALOG)
+            if (screen.type == UIScreen.UIType.DIALOG && UIOnDisplay.Count > 0)
             {
                 EnableInteractionOnOthers();
             }

@@ -50,7 +50,7 @@ namespace Bratenor.Gulp.Game
             TotalScoreForLevelUp = TotalScoreForLevelUp + CurrLevelScore;
             // Level 26 hides the bar; past 26 the level still rises but scale, speed, bounty and
             // the LevelUp signal stop.
-            if (Level == 26)
+            if (Level == 26 && ProgressBar != null)
                 ProgressBar.gameObject.SetActive(false);
             if (Level > 26)
                 return;
@@ -59,7 +59,8 @@ namespace Bratenor.Gulp.Game
             transform.localScale = new Vector3(4 + (Level - 1) * 2, 4 + (Level - 1) * 2, 4 + (Level - 1) * 2);
             initialScale = transform.localScale;
             Speed += 0.6f;
-            ProgressBar.fillAmount = 0;
+            if (ProgressBar != null)
+                ProgressBar.fillAmount = 0;
             if (CurrLevelScore < 40)
                 CurrLevelScore *= 2;
             Bounty += 5;

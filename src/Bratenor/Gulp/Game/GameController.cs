@@ -90,6 +90,9 @@ namespace Bratenor.Gulp.Game
             {
                 GameOverTitle = "EATEN!";
                 BattlePlayerRank = m_Agents.Count + 1;
+                // The last-bot timer would otherwise turn this loss into a victory.
+                if (m_WaitForBotsToEat != null)
+                    StopCoroutine(m_WaitForBotsToEat);
                 Singleton<Signal>.Instance.Emit(SignalIdentifiers.GamePlay.GameOver);
             }
         }
@@ -115,8 +118,9 @@ namespace Bratenor.Gulp.Game
                     // Invoked by method name, so renaming AnnounceVictory breaks this call without
                     // any compile error.
                     Invoke("AnnounceVictory", 3f);
-                    // Cancels the last-bot timer so that the round does not end twice.
-                    StopCoroutine(m_WaitForBotsToEat);
+                    // Cancels the last-bot timer, if one runs, so that the round does not end twice.
+                    if (m_WaitForBotsToEat != null)
+                        StopCoroutine(m_WaitForBotsToEat);
                 }
                 else if (m_Agents.Count == 1)
                 {

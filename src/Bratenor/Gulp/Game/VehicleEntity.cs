@@ -161,8 +161,7 @@ namespace Bratenor.Gulp.Game
                 {
                     currentPosition++;
 
-                    // On a path that doesn't loop, Success is called but the loop keeps running,
-                    // and the next index reads past the end.
+                    // On a path that doesn't loop, the run ends at the last node.
                     if (currentPosition == Context.WayPointPath.pathNodes.Count)
                     {
                         if (Context.WayPointPath.loop)
@@ -173,6 +172,7 @@ namespace Bratenor.Gulp.Game
                         {
                             //we are done
                             Success();
+                            yield break;
                         }
                     }
                 }

@@ -47,13 +47,8 @@ namespace Bratenor.Gulp.Game
                     transform);
                 m_TempVehicle.gameObject.layer = LayerMask.NameToLayer("Traffic");
                 m_VehicleObjects.Add(m_TempVehicle);
+                m_TempVehicle.VehicleEaten += OnVehicleEaten;
                 yield return new WaitForSeconds(4f);
-            }
-            // Eaten handlers are attached only after the last vehicle is created, so a vehicle
-            // eaten earlier is not respawned.
-            foreach (var item in m_VehicleObjects)
-            {
-                item.VehicleEaten += OnVehicleEaten;
             }
         }
 

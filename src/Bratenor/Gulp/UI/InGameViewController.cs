@@ -136,9 +136,9 @@ namespace Bratenor.Gulp.UI
         // Update kill count based on the player
         private void OnKillCountIncrease(int killCount)
         {
-            // The "0" is always prepended, so 12 kills shows as "012".
-            ClassicKillCountText.text = "Kills : 0" + killCount.ToString();
-            BattleKillCountText.text = "Kills : 0" + killCount.ToString();
+            // Two digits at least, so 1 kill shows as "01".
+            ClassicKillCountText.text = "Kills : " + killCount.ToString("00");
+            BattleKillCountText.text = "Kills : " + killCount.ToString("00");
         }
 
         // Update remaining players

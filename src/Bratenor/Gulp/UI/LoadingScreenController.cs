@@ -14,23 +14,26 @@ namespace Bratenor.Gulp.UI
         public Image LoadingImageFill;
         public Text LoadingText;
         public Button Boost;
+        private Coroutine m_Loading;
         private void OnEnable()
         {
-            StartCoroutine(StartLoading());
+            m_Loading = StartCoroutine(StartLoading());
             Boost.onClick.AddListener(() => {
                 Signal.Instance.Emit(SignalIdentifiers.GamePlay.BoostScale);
                 Boost.interactable = false;
                  });
 
+            Boost.interactable = true;
             if(PlayerPrefs.GetInt("TotalScore")< 200)
             {
                 Boost.interactable = false;
             }
         }
 
-        private void OnDisbale()
+        private void OnDisable()
         { 
-            StopCoroutine(StartLoading());
+            StopCoroutine(m_Loading);
+            Boost.onClick.RemoveAllListeners();
         }
 
         private IEnumerator StartLoading()
