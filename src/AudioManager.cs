@@ -131,7 +131,7 @@ public class AudioManager : MonoBehaviour {
 		effectData.source.volume = volume;
 		effectData.source.pitch = pitch;
 
-		if (effectData.source != null&& !effectData.source.isPlaying) {
+		if (!effectData.source.isPlaying) {
 			effectData.source.PlayOneShot (effectData.clip);
 		}
 	}
