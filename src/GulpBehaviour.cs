@@ -4,7 +4,7 @@ public class GulpBehaviour : MonoBehaviour
 {
     private Material m_Instance;
     private MeshRenderer m_MeshRenderer;
-    private Material m_OrignalMaterial;
+    private Material m_OriginalMaterial;
     private bool m_Animate;
 
     private float m_Progress;
@@ -23,7 +23,7 @@ public class GulpBehaviour : MonoBehaviour
         // happens.
         if (m_MeshRenderer == null)
             return;
-        m_OrignalMaterial = m_MeshRenderer.sharedMaterial;
+        m_OriginalMaterial = m_MeshRenderer.sharedMaterial;
         m_MeshRenderer.material = m_Instance;
 
         m_Instance.SetFloat("_Base", m_MeshRenderer.bounds.min.y);
@@ -51,13 +51,13 @@ public class GulpBehaviour : MonoBehaviour
             // destroyed material.
             m_MeshRenderer.material = null;
             Destroy(m_Instance);
-            m_MeshRenderer.sharedMaterial = m_OrignalMaterial;
+            m_MeshRenderer.sharedMaterial = m_OriginalMaterial;
 
             // These values are written to the shared original material, so every object that uses
             // it sees them.
-            m_OrignalMaterial.SetFloat("_Base", -500);
-            m_OrignalMaterial.SetFloat("_TotalHeight", -500);
-            m_OrignalMaterial.SetFloat("_Progress", 0);
+            m_OriginalMaterial.SetFloat("_Base", -500);
+            m_OriginalMaterial.SetFloat("_TotalHeight", -500);
+            m_OriginalMaterial.SetFloat("_Progress", 0);
 
             gameObject.SetActive(false);
         }

@@ -7,7 +7,7 @@ public class PathFollower : MonoBehaviour
 
     bool hasReachedEnd;
     float distanceBuffer = 1f;
-    float distace;
+    float distance;
     int currentPosition;
 
     void Start()
@@ -27,11 +27,11 @@ public class PathFollower : MonoBehaviour
                                                      pathToFollow.pathNodes[currentPosition].position,
                                                      speed * Time.deltaTime);
 
-            distace = Vector3.Distance(transform.position, pathToFollow.pathNodes[currentPosition].position);
+            distance = Vector3.Distance(transform.position, pathToFollow.pathNodes[currentPosition].position);
 
             // A node counts as reached within one unit, so the follower need not land on it
             // exactly.
-            if (distace < distanceBuffer)
+            if (distance < distanceBuffer)
             {
                 currentPosition++;
 

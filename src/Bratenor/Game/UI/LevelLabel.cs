@@ -27,13 +27,13 @@ namespace Bratenor.Game.UI
 
 
             var targetPosition = new Vector3(TextTransform.position.x, TextTransform.position.y + 400, TextTransform.position.z);
-            var intialPosition = new Vector3(TextTransform.position.x, TextTransform.position.y, TextTransform.position.z);
+            var initialPosition = new Vector3(TextTransform.position.x, TextTransform.position.y, TextTransform.position.z);
             var targetColor = new Color(TextLabel.color.r, TextLabel.color.b, TextLabel.color.g, 0f);
 
             while (timeElapsed < 1)
             {
                 timeElapsed += Time.deltaTime / totalTime;
-                TextTransform.position = Vector3.Lerp(intialPosition, targetPosition, timeElapsed);
+                TextTransform.position = Vector3.Lerp(initialPosition, targetPosition, timeElapsed);
 
                 yield return null;
             }

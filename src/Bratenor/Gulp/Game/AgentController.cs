@@ -12,12 +12,12 @@ namespace Bratenor.Gulp.Game
     {
         #region Public Methods
 
-        public override void Intialize()
+        public override void Initialize()
         {
             Signal.Instance.Register<IRespawnable>(SignalIdentifiers.Bot.RespawnBot, this, OnAgentEaten);
         }
 
-        public override void UnIntialize()
+        public override void UnInitialize()
         {
             // The signal singleton may already be gone during teardown.
             if (Signal.Instance == null)

@@ -187,14 +187,14 @@ namespace Bratenor.Gulp.Game
         private IEnumerator EntityDisappear(GameEntityBase entity)
         {
             float elapsedTime = 0;
-            var initiaBuildinglScale = entity.transform.localScale;
+            var initialEntityScale = entity.transform.localScale;
             var initialPos = entity.transform.position;
 
             while (elapsedTime < 1)
             {
                 // About a quarter second to shrink into SnapPosition.
                 elapsedTime += 4 * Time.deltaTime;
-                entity.transform.localScale = Vector3.Lerp(initiaBuildinglScale, Vector3.zero, elapsedTime);
+                entity.transform.localScale = Vector3.Lerp(initialEntityScale, Vector3.zero, elapsedTime);
                 entity.transform.position = Vector3.Lerp(initialPos, SnapPosition.position, elapsedTime);
                 yield return null;
             }

@@ -8,12 +8,12 @@ namespace Bratenor.Gulp.Game
     public class BuildingController : BaseSpawner, ISignal
     {
         #region Public Methods
-        public override void Intialize()
+        public override void Initialize()
         {
             Signal.Instance.Register<IRespawnable>(SignalIdentifiers.Building.RespawnBuilding, this, OnBuildingEaten);
         }
 
-        public override void UnIntialize()
+        public override void UnInitialize()
         {
             if (Signal.Instance == null)
                 return;

@@ -24,7 +24,7 @@ namespace Bratenor.Gulp.Game
 
         #region Public Methods
 
-        public override void Intialize()
+        public override void Initialize()
         {
             // All civilians exist before any handler is attached, so every one is subscribed
             // exactly once.
@@ -39,7 +39,7 @@ namespace Bratenor.Gulp.Game
             }
         }
 
-        public override void UnIntialize()
+        public override void UnInitialize()
         {
             foreach (var item in m_CivilianObjects)
             {

@@ -65,7 +65,7 @@ namespace Bratenor.Gulp.Game
         private void OnEnable()
         {
             foreach (var spawner in Spawners)
-                spawner.Intialize();
+                spawner.Initialize();
 
             Bratenor.Game.Signal.Signal.Instance.Register(SignalIdentifiers.GamePlay.GameOver, this, OnGameOver);
             // Running out of time ends the game through the same handler as a normal game over.
@@ -75,7 +75,7 @@ namespace Bratenor.Gulp.Game
         private void OnDisable()
         {
             foreach (var spawner in Spawners)
-                spawner.UnIntialize();
+                spawner.UnInitialize();
             // The signal hub can already be gone when the scene unloads, so spawners are torn down
             // before this check.
             if (Bratenor.Game.Signal.Signal.Instance == null)

@@ -26,7 +26,7 @@ namespace Bratenor.Gulp.Game
 
         private UITweener m_PositionTween;
 
-        private Material m_OrignalMaterial;
+        private Material m_OriginalMaterial;
         #endregion
         #region Public Members
         public BoxCollider cityBounds;
@@ -105,7 +105,7 @@ namespace Bratenor.Gulp.Game
             Collider.enabled = false;
             // This material must be captured before GetTransparent swaps it, or GetOpaque would
             // restore the transparent one.
-            m_OrignalMaterial = GetComponentInChildren<SkinnedMeshRenderer>().material;
+            m_OriginalMaterial = GetComponentInChildren<SkinnedMeshRenderer>().material;
             StartCoroutine(GetTransparent());
         }
 
@@ -135,7 +135,7 @@ namespace Bratenor.Gulp.Game
             // IsDead is cleared here after base.Respawn runs.
             IsDead = false;
             Collider.enabled = true;
-            // GetOpaque relies on m_OrignalMaterial set in OnEaten, so Respawn should follow a
+            // GetOpaque relies on m_OriginalMaterial set in OnEaten, so Respawn should follow a
             // death.
             GetOpaque();
             Signal.Instance.Emit(SignalIdentifiers.Player.PlayerRespawned, this);
@@ -242,8 +242,8 @@ namespace Bratenor.Gulp.Game
 
         public void SetGameCameraPosition()
         {
-            Vector3 postion = new Vector3(transform.position.x, transform.position.y + 10f, transform.position.z + 10f);
-            StartCoroutine(MoveCamTowardsPlayer(postion));
+            Vector3 position = new Vector3(transform.position.x, transform.position.y + 10f, transform.position.z + 10f);
+            StartCoroutine(MoveCamTowardsPlayer(position));
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace Bratenor.Gulp.Game
         private void GetOpaque()
         {
             SkinnedMeshRenderer skinnedRenderer = GetComponentInChildren<SkinnedMeshRenderer>();
-            skinnedRenderer.material = m_OrignalMaterial;
+            skinnedRenderer.material = m_OriginalMaterial;
 
             // This resets the shared TransparentMaterial asset's alpha to 1.
             Color initialColor = TransparentMaterial.color;

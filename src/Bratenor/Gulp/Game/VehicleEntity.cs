@@ -151,13 +151,13 @@ namespace Bratenor.Gulp.Game
                     Context.WayPointPath.pathNodes[currentPosition].position,
                     Context.VehicleEntity.Speed * Time.deltaTime);
 
-                float distace = Vector3.Distance(
+                float distance = Vector3.Distance(
                     Context.VehicleEntity.transform.position,
                     Context.WayPointPath.pathNodes[currentPosition].position);
 
                 // The buffer must be larger than zero, because MoveTowards lands exactly on the
                 // node and a distance of 0 is below any positive value.
-                if (distace < Context.DistanceBuffer)
+                if (distance < Context.DistanceBuffer)
                 {
                     currentPosition++;
 

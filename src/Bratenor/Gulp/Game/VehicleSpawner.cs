@@ -21,12 +21,12 @@ namespace Bratenor.Gulp.Game
         /// Vehicles appear one at a time, 4 seconds apart, from a single spawn point; a cap of 5
         /// takes 20 seconds.
         /// </summary>
-        public override void Intialize()
+        public override void Initialize()
         {
             StartCoroutine(CreateVehicle());
         }
 
-        public override void UnIntialize()
+        public override void UnInitialize()
         {
             foreach (var item in m_VehicleObjects)
             {
@@ -41,13 +41,13 @@ namespace Bratenor.Gulp.Game
         {
             for (int i = 0; i < PopulationCap; i++)
             {
-                VehicleEntity m_TempVehicle = Instantiate(VehiclePrefabs[Random.Range(0, VehiclePrefabs.Count)],
+                VehicleEntity vehicle = Instantiate(VehiclePrefabs[Random.Range(0, VehiclePrefabs.Count)],
                     SpawnPoint.position,
                     Quaternion.identity,
                     transform);
-                m_TempVehicle.gameObject.layer = LayerMask.NameToLayer("Traffic");
-                m_VehicleObjects.Add(m_TempVehicle);
-                m_TempVehicle.VehicleEaten += OnVehicleEaten;
+                vehicle.gameObject.layer = LayerMask.NameToLayer("Traffic");
+                m_VehicleObjects.Add(vehicle);
+                vehicle.VehicleEaten += OnVehicleEaten;
                 yield return new WaitForSeconds(4f);
             }
         }

@@ -226,13 +226,13 @@ namespace Bratenor.Gulp.UI
 
         private IEnumerator UpdateBarPercentage()
         {
-            float m_percentageEaten = 0;
+            float percentageEaten = 0;
             // High score 
-            float m_HighScore;
+            float highScore;
             // If no high score has been saved or parsing fails, the value stays 0, so any result
             // becomes the new best.
-            float.TryParse(PlayerPrefs.GetString("HighScore"), out m_HighScore);
-            if (m_HighScore < m_Controller.PercentageEaten)
+            float.TryParse(PlayerPrefs.GetString("HighScore"), out highScore);
+            if (highScore < m_Controller.PercentageEaten)
             {            
                 // The high score is stored as text with two decimals. InGameViewController shows
                 // it as the "Best" value.
@@ -241,12 +241,12 @@ namespace Bratenor.Gulp.UI
 
             // The bar counts up at 25 per second, so 60% takes about 2.4 s. The base rises 10
             // units per percent shown.
-            while (m_percentageEaten <= m_Controller.PercentageEaten)
+            while (percentageEaten <= m_Controller.PercentageEaten)
             {
-                PercentageValue.text = m_percentageEaten.ToString("F2") + "%";
-                PercentageBarFG.fillAmount = m_percentageEaten / 100;
-                m_percentageEaten += Time.deltaTime * m_FillSpeed;
-                PercentageBase.localPosition = m_PercentageBasePos + Vector3.up * 10 * m_percentageEaten;
+                PercentageValue.text = percentageEaten.ToString("F2") + "%";
+                PercentageBarFG.fillAmount = percentageEaten / 100;
+                percentageEaten += Time.deltaTime * m_FillSpeed;
+                PercentageBase.localPosition = m_PercentageBasePos + Vector3.up * 10 * percentageEaten;
                 yield return null;
             }
 

@@ -25,14 +25,14 @@ namespace Bratenor.Gulp.UI
         IEnumerator StartRespawnTime () {
             // The count starts at 7.2 so the label shows 8 at first, and it runs down to -0.2 so
             // "0" shows briefly before the screen closes.
-            float m_timeElapsed = 7.2f;
-            while(m_timeElapsed > -0.2f)
+            float timeElapsed = 7.2f;
+            while(timeElapsed > -0.2f)
             {
-                m_timeElapsed -= Time.deltaTime;
-                LoadingTime.text = Mathf.Ceil(m_timeElapsed).ToString();
+                timeElapsed -= Time.deltaTime;
+                LoadingTime.text = Mathf.Ceil(timeElapsed).ToString();
                 // The bar is scaled over 7 seconds, so it starts slightly over full and ends
                 // slightly negative.
-                LoadingBar.fillAmount = m_timeElapsed / 7f;
+                LoadingBar.fillAmount = timeElapsed / 7f;
                 yield return null;
             }
             // Pops this screen once the countdown has finished.

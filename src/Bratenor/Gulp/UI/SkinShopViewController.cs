@@ -91,9 +91,9 @@ public class SkinShopViewController : Bratenor.Game.UI.UIScreen
     public void UnlockSkin(int index)
     {
         Debug.Log("Unlocking " + m_PlayerSkins[index].name + " Skin.");
-        int CoinCount = PlayerPrefs.GetInt("TotalScore");
+        int coinCount = PlayerPrefs.GetInt("TotalScore");
         // Too few coins closes the skin panel and asks the shop to switch to coins.
-        if(CoinCount < m_PlayerSkins[index].Price)
+        if(coinCount < m_PlayerSkins[index].Price)
         {
             Debug.Log("Not Enough Coins.");
             
@@ -103,7 +103,7 @@ public class SkinShopViewController : Bratenor.Game.UI.UIScreen
         else
         {
             // Coins are taken before the unlock, and CoinUpdated refreshes the menu's star count.
-            PlayerPrefs.SetInt("TotalScore", CoinCount - m_PlayerSkins[index].Price);
+            PlayerPrefs.SetInt("TotalScore", coinCount - m_PlayerSkins[index].Price);
             // This status is set on the skin object; nothing here writes it to PlayerPrefs.
             m_PlayerSkins[index].itemStatus = ItemStatus.Unlocked;
             AudioManager.instance.PlayEffect(EffectName.Purchase);
