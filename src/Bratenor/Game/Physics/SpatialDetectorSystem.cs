@@ -59,7 +59,7 @@ namespace Bratenor.Game.Physics
                 }
                 
                 else
-                    m_Entries[i].Owner.OnDetect((null) as IDetectable);
+                    m_Entries[i].Owner.OnDetect(null);
                 
             }
         }

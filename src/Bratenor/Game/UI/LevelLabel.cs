@@ -27,8 +27,7 @@ namespace Bratenor.Game.UI
 
 
             var targetPosition = new Vector3(TextTransform.position.x, TextTransform.position.y + 400, TextTransform.position.z);
-            var initialPosition = new Vector3(TextTransform.position.x, TextTransform.position.y, TextTransform.position.z);
-            var targetColor = new Color(TextLabel.color.r, TextLabel.color.b, TextLabel.color.g, 0f);
+            var initialPosition = TextTransform.position;
 
             while (timeElapsed < 1)
             {

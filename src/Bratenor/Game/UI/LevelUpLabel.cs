@@ -26,7 +26,6 @@ namespace Bratenor.Game.UI
             float totalTime = 2;
 
             var targetPosition = new Vector3(TextTransform.position.x, TextTransform.position.y + Screen.height / 4, TextTransform.position.z);
-            var targetColor = new Color(TextLabel.color.r, TextLabel.color.b, TextLabel.color.g, 0);
 
             while (timeElapsed < totalTime)
             {

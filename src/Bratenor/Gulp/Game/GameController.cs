@@ -34,7 +34,7 @@ namespace Bratenor.Gulp.Game
             // Holds rivals only. With the player removed, the count is the number of bots still in
             // the round.
             m_Agents.AddRange(Agents);
-            m_Agents.Remove((AgentEntity)Director.Instance.Player);
+            m_Agents.Remove(Director.Instance.Player);
             // Names are drawn from this working copy so every bot gets a distinct one.
             m_TempAgentNames.AddRange(m_BotsNames);
         }

@@ -361,7 +361,7 @@ namespace Bratenor.Gulp.UI
                 SoloRunBarFG.fillAmount = m_percentageEaten / 100;
 
                 // Live update
-                m_percentageEaten = ((float)Director.Instance.Player.Score / (float)m_TotalBounty) * 100;
+                m_percentageEaten = ((float)Director.Instance.Player.Score / m_TotalBounty) * 100;
 
                 yield return null;
             }

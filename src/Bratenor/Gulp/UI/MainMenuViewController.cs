@@ -60,7 +60,6 @@ namespace Bratenor.Gulp.UI
 				BarFillAmount.fillAmount = 0f;
 			}
 			
-			int currentGM = PlayerPrefs.GetInt("CurrentGameMode");
 			// Sprites come in pairs per mode, normal at even indices and pressed at odd, so mode m
 			// uses index 2m. Modes outside 0 to 2 leave the sprites unchanged.
 			switch (PlayerPrefs.GetInt("CurrentGameMode"))
@@ -271,8 +270,7 @@ namespace Bratenor.Gulp.UI
 
         public void ShowLoadingScreen()
         {
-			Amplitude amplitudeInstance = Amplitude.Instance;
-            amplitudeInstance.logEvent("Play");
+			Amplitude.Instance.logEvent("Play");
 			// Each mode opens its own loading panel; any other stored value opens nothing.
 			switch (PlayerPrefs.GetInt("CurrentGameMode"))
 			{
