@@ -11,13 +11,12 @@ using Bratenor.Gulp.Game;
 
 namespace Bratenor.Gulp.UI
 {
-    // InGame Panel UI.
+    /// <summary>
+    /// In-game HUD. It runs the start countdown, the match timer, the time warnings and the
+    /// live rankings for the current mode.
+    /// </summary>
     public class InGameViewController : UIScreen, ISignal
     {
-        /// <summary>
-        /// In-game HUD. It runs the start countdown, the match timer, the time warnings and the
-        /// live rankings for the current mode.
-        /// </summary>
         public List<Color> AgentsColor;
         public List<Text> ClassicRankings;
         public List<Text> BattleRankings;
