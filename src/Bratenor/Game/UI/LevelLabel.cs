@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Bratenor.Game.UI
 {
@@ -8,13 +7,11 @@ namespace Bratenor.Game.UI
     {
         public GameObject Canvas;
 
-        private Text TextLabel;
         private Transform TextTransform;
 
         // Use this for initialization
         private void Start()
         {
-            TextLabel = GetComponent<Text>();
             TextTransform = GetComponent<Transform>();
 
             StartCoroutine(PlayAnimation());
